@@ -1,0 +1,28 @@
+using System;
+using System.Linq;
+
+namespace Examples
+{
+    /// <summary>
+    /// One command per part; the first argument names the part.
+    /// </summary>
+    public static class Program
+    {
+        private const string Usage =
+            "usage: mono Examples.exe <command> [arguments]\n" +
+            "  strokes <prediction words file> <association file> <stroke digits 1-5> <word>";
+
+        public static int Main(string[] args)
+        {
+            Console.OutputEncoding = new System.Text.UTF8Encoding(false);
+            var rest = args.Skip(1).ToArray();
+            switch (args.FirstOrDefault())
+            {
+                case "strokes": return StrokesExample.Run(rest);
+                default:
+                    Console.Error.WriteLine(Usage);
+                    return 2;
+            }
+        }
+    }
+}
