@@ -10,7 +10,8 @@ namespace Examples
     {
         private const string Usage =
             "usage: mono Examples.exe <command> [arguments]\n" +
-            "  strokes <prediction words file> <association file> <stroke digits 1-5> <word>";
+            "  strokes <prediction words file> <association file> <stroke digits 1-5> <word>\n" +
+            "  classify <network.cfg> <network.weights> <image> [minimum confidence]";
 
         public static int Main(string[] args)
         {
@@ -19,6 +20,7 @@ namespace Examples
             switch (args.FirstOrDefault())
             {
                 case "strokes": return StrokesExample.Run(rest);
+                case "classify": return ClassifyExample.Run(rest);
                 default:
                     Console.Error.WriteLine(Usage);
                     return 2;

@@ -133,14 +133,14 @@ namespace Briteza.Neural.Classifiers.Classifiers.OpenCV
 
                     // Columns from 5 on hold one probability per class, so the dictionary key is
                     // the class index.
-                    var objClasses = result.Row[row].ColRange(5, result.Cols);
+                    var objClasses = result.Row(row).ColRange(5, result.Cols);
 
                     var classProbabilities = new Dictionary<int, float>();
 
                     // first detect which class this 
                     for (var i = 0; i < objClasses.Cols; i++)
                     {
-                        classProbabilities.Add(i, objClasses.Col[i].At<float>());
+                        classProbabilities.Add(i, objClasses.Col(i).At<float>(0));
                     }
 
                     // With a filter, a row is kept only if at least one listed class meets its
@@ -182,8 +182,8 @@ namespace Briteza.Neural.Classifiers.Classifiers.OpenCV
             // the channels, and the box fractions still map back to the original image size.
             var blob = CvDnn.BlobFromImage(image.ToMat(), 1 / 255.0, new Size(416, 416), new Scalar(), true, false);
             _network.SetInput(blob);
-            _network.SetPreferableBackend(Net.Backend.DEFAULT);
-            _network.SetPreferableTarget(Net.Target.CPU);
+            _network.SetPreferableBackend(Backend.DEFAULT);
+            _network.SetPreferableTarget(Target.CPU);
 
             // One output Mat per unconnected layer; every layer's rows are read the same way.
             var output_names = _network.GetUnconnectedOutLayersNames();
