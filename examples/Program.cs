@@ -11,7 +11,8 @@ namespace Examples
         private const string Usage =
             "usage: mono Examples.exe <command> [arguments]\n" +
             "  strokes <prediction words file> <association file> <stroke digits 1-5> <word>\n" +
-            "  classify <network.cfg> <network.weights> <image> [minimum confidence]";
+            "  classify <network.cfg> <network.weights> <image> [minimum confidence]\n" +
+            "  pinyin <dictionary folder> <typed letters> [Han text]";
 
         public static int Main(string[] args)
         {
@@ -21,6 +22,7 @@ namespace Examples
             {
                 case "strokes": return StrokesExample.Run(rest);
                 case "classify": return ClassifyExample.Run(rest);
+                case "pinyin": return PinyinExample.Run(rest);
                 default:
                     Console.Error.WriteLine(Usage);
                     return 2;

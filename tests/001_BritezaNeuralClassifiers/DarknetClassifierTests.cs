@@ -22,7 +22,7 @@ namespace Briteza.Tests.NeuralClassifiers
         private class Anchor
         {
             public float Size = 0.5f;
-            public float X, Y, W, H, Objectness = 3;
+            public float X, Y, W, H = 0, Objectness = 3;
             public float[] ClassScores = { 2, 0 };
         }
 
