@@ -12,7 +12,8 @@ namespace Examples
             "usage: mono Examples.exe <command> [arguments]\n" +
             "  strokes <prediction words file> <association file> <stroke digits 1-5> <word>\n" +
             "  classify <network.cfg> <network.weights> <image> [minimum confidence]\n" +
-            "  pinyin <dictionary folder> <typed letters> [Han text]";
+            "  pinyin <dictionary folder> <typed letters> [Han text]\n" +
+            "  keyboard <layout.xml> [--predictions w1,w2,...] [key ids...]";
 
         public static int Main(string[] args)
         {
@@ -23,6 +24,7 @@ namespace Examples
                 case "strokes": return StrokesExample.Run(rest);
                 case "classify": return ClassifyExample.Run(rest);
                 case "pinyin": return PinyinExample.Run(rest);
+                case "keyboard": return KeyboardExample.Run(rest);
                 default:
                     Console.Error.WriteLine(Usage);
                     return 2;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
 using Briteza.Common.Logging;
+using Briteza.Keyboard.Core.Model;
 using Briteza.Keyboard.Core.Model.Business.KeyDispatcher;
 using Briteza.Keyboard.Core.Model.Entities.Layout.Grid;
 using Briteza.Keyboard.Core.Model.Entities.Layout.Keys.Command;

@@ -206,7 +206,7 @@ namespace Briteza.Keyboard.Core.Model.LayoutLoading.Parsing
                 var textAttribute = ExtractAttribute(element: textKeyElement, attributeName: TextAttributeName, throwIfNotFound: true);
                 var modifiers = GetModifiersFromKey(keyElement: textKeyElement);
 
-                var textKey = new TextKey(key: key, text: textAttribute.Value, keyMap: modifiers);
+                var textKey = new TextKey(key: key, text: textAttribute.Value, modifiers: modifiers);
 
                 keys.Add(item: textKey);
                 textKeys.Add(textKey);
@@ -246,9 +246,9 @@ namespace Briteza.Keyboard.Core.Model.LayoutLoading.Parsing
 
                 var commandKey = new CommandKey(
                     key: key,
-                    commandName: commandAttribute.Value,
+                    command: commandAttribute.Value,
                     toggles: togglesValue,
-                    keyMap: modifiers);
+                    modifiers: modifiers);
 
                 keys.Add(item: commandKey);
                 commandKeys.Add(item: commandKey);
@@ -330,7 +330,7 @@ namespace Briteza.Keyboard.Core.Model.LayoutLoading.Parsing
                     message: $"Value of element {VersionNumberElementName} must be a double! Value: {number}");
             }
 
-            return new LayoutVersion(version: numberValue);
+            return new LayoutVersion(number: numberValue);
         }
 
         private static ILayoutLanguage GetLanguage(XElement root)
@@ -418,7 +418,7 @@ namespace Briteza.Keyboard.Core.Model.LayoutLoading.Parsing
                     groups = GetGroups(element: groupsElement).ToList();
                 }
 
-                views.Add(item: new LayoutView(id: viewId, elements: elements, groups: groups));
+                views.Add(item: new LayoutView(id: viewId, keyElements: elements, groups: groups));
             }
 
             return views;
@@ -648,8 +648,8 @@ namespace Briteza.Keyboard.Core.Model.LayoutLoading.Parsing
                     item: new Group<string>(
                         name: groupName,
                         order: groupOrder,
-                        keyReferences: groupKeyReferences,
-                        groups: childGroups));
+                        keys: groupKeyReferences,
+                        subgroups: childGroups));
             }
 
             return groups;

@@ -18,6 +18,11 @@ namespace Briteza.Keyboard.Core.Model.Entities.Layout.Keys
         AltGr = 4,
         Shift = 8,
         CapsLock = 16,
-        Fn = 32
+        Fn = 32,
+
+        /// <summary>
+        /// Every modifier above
+        /// </summary>
+        All = Ctrl | Alt | AltGr | Shift | CapsLock | Fn
     }
 }
