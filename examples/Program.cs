@@ -13,7 +13,8 @@ namespace Examples
             "  strokes <prediction words file> <association file> <stroke digits 1-5> <word>\n" +
             "  classify <network.cfg> <network.weights> <image> [minimum confidence]\n" +
             "  pinyin <dictionary folder> <typed letters> [Han text]\n" +
-            "  keyboard <layout.xml> [--predictions w1,w2,...] [key ids...]";
+            "  keyboard <layout.xml> [--predictions w1,w2,...] [key ids...]\n" +
+            "  eyetracking <width mm>x<height mm> [--offset x,y,z] [--disconnected] [calibration points x,y ...]";
 
         public static int Main(string[] args)
         {
@@ -25,6 +26,7 @@ namespace Examples
                 case "classify": return ClassifyExample.Run(rest);
                 case "pinyin": return PinyinExample.Run(rest);
                 case "keyboard": return KeyboardExample.Run(rest);
+                case "eyetracking": return EyeTrackingExample.Run(rest);
                 default:
                     Console.Error.WriteLine(Usage);
                     return 2;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows;
 using Tobii.StreamEngine;
 using Tobii.StreamEngine.Net;
-using Briteza.Common;
 using Briteza.Common.Logging;
 using Briteza.Common.Utils;
 using Briteza.EyeTracking.Configuration.Calibration;

@@ -26,7 +26,7 @@ namespace Briteza.EyeTracking.Configuration.StreamEngine
         private ICalibrationStorage _calibrationStorage;
         private IDisplaySetupStorage _displaySetupStorage;
 
-        public StreamEngineConfigurator(ILog log, IEyeTracker eyeTracker, IScreenProvider eyeTrackedScreenProvider)
+        public StreamEngineConfigurator(ILog log, Core.EyeTracker.IEyeTracker eyeTracker, IScreenProvider eyeTrackedScreenProvider)
         {
             _log = log;
             _log.TraceCallerData(ClassId);

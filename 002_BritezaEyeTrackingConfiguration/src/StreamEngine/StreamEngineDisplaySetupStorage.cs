@@ -27,12 +27,7 @@ namespace Briteza.EyeTracking.Configuration.StreamEngine
     private const string ClassId = nameof(StreamEngineDisplaySetupStorage);
 
     private readonly ILog _log;
-    /// <summary>
-    /// Writes go to this file path, while Initialize creates Paths.DisplaySetupDirectory; the two
-    /// must point to the same folder or writing fails with a missing directory.
-    /// </summary>
-    private readonly string _displaySetupConfigFilePath = Path.Combine(
-      Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Tobii Peltemex/Eye Tracking/Display Setup/displaysetup.config");
+    private readonly string _displaySetupConfigFilePath = Paths.DisplaySetupConfigFilePath;
 
     internal StreamEngineDisplaySetupStorage(ILog log)
     {
