@@ -14,7 +14,8 @@ namespace Examples
             "  classify <network.cfg> <network.weights> <image> [minimum confidence]\n" +
             "  pinyin <dictionary folder> <typed letters> [Han text]\n" +
             "  keyboard <layout.xml> [--predictions w1,w2,...] [key ids...]\n" +
-            "  eyetracking <width mm>x<height mm> [--offset x,y,z] [--disconnected] [calibration points x,y ...]";
+            "  eyetracking <width mm>x<height mm> [--offset x,y,z] [--disconnected] [calibration points x,y ...]\n" +
+            "  appx <manifest or package file>";
 
         public static int Main(string[] args)
         {
@@ -27,6 +28,7 @@ namespace Examples
                 case "pinyin": return PinyinExample.Run(rest);
                 case "keyboard": return KeyboardExample.Run(rest);
                 case "eyetracking": return EyeTrackingExample.Run(rest);
+                case "appx": return AppXExample.Run(rest);
                 default:
                     Console.Error.WriteLine(Usage);
                     return 2;

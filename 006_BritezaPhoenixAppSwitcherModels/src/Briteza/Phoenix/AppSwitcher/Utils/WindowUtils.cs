@@ -103,7 +103,7 @@ namespace Briteza.Phoenix.AppSwitcher.Utils
             return lastActiveWindowHandle == windowHandle;
         }
 
-        public static bool IsWindowsStoreSandbox(IntPtr windowHandle)
+        public static bool IsWindowsStoreSandbox(this IntPtr windowHandle)
         {
             return string.Equals(GetClassName(windowHandle), "ApplicationFrameWindow", StringComparison.OrdinalIgnoreCase);
         }
