@@ -48,7 +48,7 @@ namespace Examples
                 if (predictions != null)
                 {
                     keyboard.SetPredictions(predictions.Split(','));
-                    PrintPredictions(keyboard);
+                    PrintKeys(keyboard);
                 }
 
                 foreach (var keyId in keyIds)
@@ -63,7 +63,6 @@ namespace Examples
                     Console.WriteLine($"{keyId}:");
                     keyViewModel.ActivatedCommand.Execute(null);
                     PrintKeys(keyboard);
-                    PrintPredictions(keyboard);
                 }
             }
 
@@ -73,13 +72,5 @@ namespace Examples
         private static void PrintKeys(IKeyboardViewModel keyboard) =>
             Console.WriteLine($"  keys of {keyboard.ViewId}: " +
                               string.Join(" ", keyboard.Keys.Select(key => $"{key.Id}({key.Row},{key.Column})={key.Label}")));
-
-        private static void PrintPredictions(IKeyboardViewModel keyboard)
-        {
-            if (keyboard.PredictionSlots > 0)
-            {
-                Console.WriteLine($"  predictions shown: {string.Join(" | ", keyboard.Keys.Where(key => key.Id.StartsWith("prediction")).Select(key => key.Label))}");
-            }
-        }
     }
 }
