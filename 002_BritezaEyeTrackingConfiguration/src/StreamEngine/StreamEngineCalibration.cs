@@ -64,6 +64,7 @@ namespace Briteza.EyeTracking.Configuration.StreamEngine
             catch (Exception e)
             {
                 _log.WarnCallerData(ClassId, "Failed to get the previous calibration data.", e);
+                _previousCalibrationData = null;
             }
 
             try

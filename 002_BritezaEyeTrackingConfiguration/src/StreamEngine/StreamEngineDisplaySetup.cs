@@ -97,8 +97,6 @@ namespace Briteza.EyeTracking.Configuration.StreamEngine
       }
     }
 
-    private bool IsConnected => _nativeEyeTracker != null;
-
     private string EyeTrackerSerialNumber => _deviceInformation?.SerialNumber;
 
     #region Interface
@@ -255,8 +253,10 @@ namespace Briteza.EyeTracking.Configuration.StreamEngine
       _log.DebugCallerData(ClassId, $"{nameof(Display)}='{display}', {nameof(Offset)}='{eyeTrackerOffset}'");
 
       // The native handle is the real connection test; the _eyeTracker check below can never fail
-      // because the constructor rejects null.
-      if (!IsConnected)
+      // because the constructor rejects null. It is read once, so a disconnect on another thread
+      // during the apply cannot swap it for null.
+      var nativeEyeTracker = _nativeEyeTracker;
+      if (nativeEyeTracker == null)
       {
         _log.InfoCallerData(ClassId, "Can't apply display configuration because there's no connected eye tracker!");
         throw new EyeTrackingException(tobii_error_t.TOBII_ERROR_NOT_AVAILABLE);
@@ -279,7 +279,7 @@ namespace Briteza.EyeTracking.Configuration.StreamEngine
       // Starts from the device's current mounting so that only the external offset is replaced and
       // the other mounting fields stay as the device reports them.
       var mounting = new tobii_geometry_mounting_t();
-      result = Interop.tobii_get_geometry_mounting(_nativeEyeTracker.Context, out mounting);
+      result = Interop.tobii_get_geometry_mounting(nativeEyeTracker.Context, out mounting);
       if (result != tobii_error_t.TOBII_ERROR_NO_ERROR)
       {
         _log.ErrorCallerData(ClassId, $"Error getting geometry mounting information from the stream engine - {result}.");
@@ -324,7 +324,7 @@ namespace Briteza.EyeTracking.Configuration.StreamEngine
 
       // Area and id are set as two calls; if the id step fails, the device keeps the new area with
       // the old display id.
-      result = Interop.tobii_set_display_area(_nativeEyeTracker.Context, ref area);
+      result = Interop.tobii_set_display_area(nativeEyeTracker.Context, ref area);
       if (result != tobii_error_t.TOBII_ERROR_NO_ERROR)
       {
         _log.ErrorCallerData(ClassId, $"Error setting the display area against the stream engine - {result}.");
@@ -341,7 +341,7 @@ namespace Briteza.EyeTracking.Configuration.StreamEngine
 
       // Only after the device has accepted both the area and the id is the tracked display
       // updated; any failure leaves the previous one.
-      result = Interop.tobii_set_display_id(_nativeEyeTracker.Context, hardwareId);
+      result = Interop.tobii_set_display_id(nativeEyeTracker.Context, hardwareId);
       if (result != tobii_error_t.TOBII_ERROR_NO_ERROR)
       {
         _log.ErrorCallerData(ClassId, $"Error setting the display hardware id against the stream engine - {result}.");
@@ -386,11 +386,7 @@ namespace Briteza.EyeTracking.Configuration.StreamEngine
             if (error == tobii_error_t.TOBII_ERROR_NO_ERROR)
             {
               width = _area.top_right_mm_xyz.x - _area.top_left_mm_xyz.x;
-              // Height adds the two y values, which gives the full height when the top edge is
-              // above the origin and the bottom edge below it, e.g. top 150 mm and bottom -150 mm
-              // gives 300 mm only if bottom is stored as +150; the sign convention decides the
-              // result.
-              height = _area.top_left_mm_xyz.y + _area.bottom_left_mm_xyz.y;
+              height = _area.top_left_mm_xyz.y - _area.bottom_left_mm_xyz.y;
             }
             else
             {
@@ -420,7 +416,7 @@ namespace Briteza.EyeTracking.Configuration.StreamEngine
       _log.DebugCallerData(ClassId, $"{nameof(e.Connected)}='{e.Connected}' {nameof(e.DeviceInformation)}='{e.DeviceInformation}'");
 
       // Both handles are refreshed on connect and disconnect; on disconnect the native tracker is
-      // expected to be null, which IsConnected relies on.
+      // expected to be null, which the apply's connection check relies on.
       _nativeEyeTracker = _eyeTracker.NativeEyeTracker;
       _deviceInformation = _eyeTracker.DeviceInformation.AsTobiiEyeTrackerDeviceInformation();
     }
