@@ -106,18 +106,19 @@ namespace Briteza.Phoenix.AppSwitcher.Models.Application.Installed
 								}
 							})
 							.Select(pair => pair.Value)
-							.OrderBy(cn => cn.Title);
+							.OrderBy(cn => cn.Title)
+							.ToList();
 					}
 					else
 					{
 						subset = _installedApps.Values
-							.OrderBy(co => co.Title);
+							.OrderBy(co => co.Title)
+							.ToList();
 					}
 				}
 
-				// A negative cap (e.g. -1) means no limit; 0 yields an empty result. Take runs
-				// after the lock is released, so enumeration of the ordered query happens outside
-				// it.
+				// A negative cap (e.g. -1) means no limit; 0 yields an empty result. The ordered
+				// list was taken under the lock, so Take runs on a copy of the cache.
 				if (maxResults.HasValue && maxResults > -1)
 				{
 					subset = subset.Take(maxResults.Value);
@@ -126,9 +127,6 @@ namespace Briteza.Phoenix.AppSwitcher.Models.Application.Installed
 				// Load icons
 				if (subset.Any())
 				{
-					// The query is deferred, so this loop and the caller each re-enumerate the
-					// dictionary without holding the cache lock and may race with a refresh
-					// writing to it.
 					foreach (ApplicationTile app in subset)
 					{
 						if (app.Icon is null)

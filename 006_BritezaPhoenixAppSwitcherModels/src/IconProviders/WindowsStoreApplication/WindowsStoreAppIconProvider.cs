@@ -39,7 +39,11 @@ namespace Briteza.Phoenix.AppSwitcher.Models.IconProviders.WindowsStoreApplicati
                 return null;
 
             if (!string.IsNullOrWhiteSpace(appXManifest.Square44x44Logo))
-                return LoadImage(GetLargestLogo(manifestDirectoryPath, appXManifest.Square44x44Logo));
+            {
+                var squareLogo = LoadImage(GetLargestLogo(manifestDirectoryPath, appXManifest.Square44x44Logo));
+                if (squareLogo != null)
+                    return squareLogo;
+            }
 
             return string.IsNullOrWhiteSpace(appXManifest.Logo)
                 ? null

@@ -13,10 +13,9 @@ namespace Briteza.Phoenix.AppSwitcher.Utils
         {
             try
             {
-                NativeMethods.GetWindowThreadProcessId(windowHandle, out var processId);
-                // The id is returned even when the window is invalid, so a dead handle can yield a
-                // value rather than null.
-                return (int)processId;
+                var threadId = NativeMethods.GetWindowThreadProcessId(windowHandle, out var processId);
+                // A thread id of 0 means the window is invalid or closed, so there is no process.
+                return threadId == 0 ? null : (int?)processId;
             }
             catch (Exception)
             {
@@ -54,7 +53,7 @@ namespace Briteza.Phoenix.AppSwitcher.Utils
 
             try
             {
-                Process.Start(processStartInfo);
+                Process.Start(processStartInfo)?.Dispose();
                 return true;
             }
             catch (Exception e)
