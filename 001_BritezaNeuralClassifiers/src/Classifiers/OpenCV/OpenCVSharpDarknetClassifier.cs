@@ -49,7 +49,7 @@ namespace Briteza.Neural.Classifiers.Classifiers.OpenCV
             {
                 // A 1x1 black image is enough to push one full pass through the network, so the
                 // first real Detect does not pay the start-up cost.
-                var image = new Bitmap(1, 1, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
+                using var image = new Bitmap(1, 1, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
 
                 using (var graphics = Graphics.FromImage(image))
                 {
@@ -75,6 +75,9 @@ namespace Briteza.Neural.Classifiers.Classifiers.OpenCV
 
             var network_results = RunNetwork(image);
             var results = InterpretResult(image, network_results, filter);
+            // The output Mats are read only by the interpretation, which copies what it keeps.
+            foreach (var network_result in network_results)
+                network_result.Dispose();
 
             // An empty list is returned when the network gives no outputs, never null.
             return results ?? new List<IDetection>();
@@ -133,14 +136,16 @@ namespace Briteza.Neural.Classifiers.Classifiers.OpenCV
 
                     // Columns from 5 on hold one probability per class, so the dictionary key is
                     // the class index.
-                    var objClasses = result.Row(row).ColRange(5, result.Cols);
+                    using var resultRow = result.Row(row);
+                    using var objClasses = resultRow.ColRange(5, result.Cols);
 
                     var classProbabilities = new Dictionary<int, float>();
 
                     // first detect which class this 
                     for (var i = 0; i < objClasses.Cols; i++)
                     {
-                        classProbabilities.Add(i, objClasses.Col(i).At<float>(0));
+                        using var classColumn = objClasses.Col(i);
+                        classProbabilities.Add(i, classColumn.At<float>(0));
                     }
 
                     // With a filter, a row is kept only if at least one listed class meets its
@@ -180,7 +185,8 @@ namespace Briteza.Neural.Classifiers.Classifiers.OpenCV
 
             // Pixels are scaled to 0..1 and the image resized to 416x416; the swapRB flag reorders
             // the channels, and the box fractions still map back to the original image size.
-            var blob = CvDnn.BlobFromImage(image.ToMat(), 1 / 255.0, new Size(416, 416), new Scalar(), true, false);
+            using var imageMat = image.ToMat();
+            using var blob = CvDnn.BlobFromImage(imageMat, 1 / 255.0, new Size(416, 416), new Scalar(), true, false);
             _network.SetInput(blob);
             _network.SetPreferableBackend(Backend.DEFAULT);
             _network.SetPreferableTarget(Target.CPU);
