@@ -119,7 +119,7 @@ namespace StrokeInputEngine
         {
             // The third argument lets a byte order mark override gb2312, so a UTF-8 file with a
             // BOM is also read correctly; files without a BOM are decoded as gb2312.
-            StreamReader sr = new StreamReader(filename, Encoding.GetEncoding("gb2312"), true);       // 加UTF-8识别头
+            using StreamReader sr = new StreamReader(filename, Encoding.GetEncoding("gb2312"), true);       // 加UTF-8识别头
 
             // 前面的是笔划，后面是词语。
             bool hasExtra = true;
