@@ -819,9 +819,9 @@ namespace Briteza.Keyboard.Core.ViewModel
         {
             Logger.TraceMethod(LogMessageCategories.Prediction, new Arguments(nameof(sender), sender, nameof(args), args));
 
-            // Moving back a page needs a start index of at least one full page, so with 4 slots a
-            // start of 3 stays put while a start of 4 drops to 0.
-            if (_keyboardModel.Predictions != null && IsPredictionScrollingEnabled && CurrentPredictionsStartIndex >= PredictionSlots)
+            // Moving back a page needs a start index past 0; the setter clamps the result at 0, so
+            // with 4 slots a start of 3 drops to 0 as a start of 4 does.
+            if (_keyboardModel.Predictions != null && IsPredictionScrollingEnabled && CurrentPredictionsStartIndex > 0)
             {
                 CurrentPredictionsStartIndex -= PredictionSlots;
             }
