@@ -274,20 +274,14 @@ namespace Briteza.EyeTracking.Configuration.StreamEngine
         throw new ArgumentNullException(nameof(display));
       }
 
-      tobii_error_t result;
-
       // Starts from the device's current mounting so that only the external offset is replaced and
       // the other mounting fields stay as the device reports them.
-      var mounting = new tobii_geometry_mounting_t();
-      result = Interop.tobii_get_geometry_mounting(nativeEyeTracker.Context, out mounting);
+      var result = Interop.tobii_get_geometry_mounting(nativeEyeTracker.Context, out var mounting);
       if (result != tobii_error_t.TOBII_ERROR_NO_ERROR)
       {
         _log.ErrorCallerData(ClassId, $"Error getting geometry mounting information from the stream engine - {result}.");
         throw new EyeTrackingException(result);
       }
-
-      var area = new tobii_display_area_t();
-      string hardwareId;
 
       try
       {
@@ -315,7 +309,7 @@ namespace Briteza.EyeTracking.Configuration.StreamEngine
                                                           (float)display.PhysicalSize.Height,
                                                           0,
                                                           ref mounting,
-                                                          out area);
+                                                          out var area);
       if (result != tobii_error_t.TOBII_ERROR_NO_ERROR)
       {
         _log.ErrorCallerData(ClassId, $"Error calculating the display area against the stream engine - {result}.");
@@ -331,7 +325,7 @@ namespace Briteza.EyeTracking.Configuration.StreamEngine
         throw new EyeTrackingException(result);
       }
 
-      hardwareId = DisplayUtils.GenerateTobiiFormattedDisplayId(display);
+      var hardwareId = DisplayUtils.GenerateTobiiFormattedDisplayId(display);
       if (string.IsNullOrWhiteSpace(hardwareId))
       {
         var message = $"Failed to generate a proper display ID! [{nameof(Display)} = {display}]";
@@ -366,14 +360,12 @@ namespace Briteza.EyeTracking.Configuration.StreamEngine
       {
         _log.DebugCallerData(ClassId, $"Attempting to extract display from eye tracker.");
 
-        tobii_error_t error;
-
-        error = Interop.tobii_get_display_id(_nativeEyeTracker.Context, out var _idStr);
+        var error = Interop.tobii_get_display_id(_nativeEyeTracker.Context, out var displayId);
         if (error == tobii_error_t.TOBII_ERROR_NO_ERROR)
         {
           // The device id is compared by its part before the first '#', which must equal the
           // monitor id exactly (case-sensitive).
-          var monitorId = _idStr?.Split('#').FirstOrDefault();
+          var monitorId = displayId?.Split('#').FirstOrDefault();
           result = DisplayUtils.EnumerateDisplays()?.FirstOrDefault(display => string.Equals(display?.MonitorId, monitorId, StringComparison.Ordinal));
           // A size already known for that monitor wins; the device area is read only when the size
           // is the default 0 x 0.
@@ -382,11 +374,11 @@ namespace Briteza.EyeTracking.Configuration.StreamEngine
             var width = 0d;
             var height = 0d;
 
-            error = Interop.tobii_get_display_area(_nativeEyeTracker.Context, out var _area);
+            error = Interop.tobii_get_display_area(_nativeEyeTracker.Context, out var area);
             if (error == tobii_error_t.TOBII_ERROR_NO_ERROR)
             {
-              width = _area.top_right_mm_xyz.x - _area.top_left_mm_xyz.x;
-              height = _area.top_left_mm_xyz.y - _area.bottom_left_mm_xyz.y;
+              width = area.top_right_mm_xyz.x - area.top_left_mm_xyz.x;
+              height = area.top_left_mm_xyz.y - area.bottom_left_mm_xyz.y;
             }
             else
             {

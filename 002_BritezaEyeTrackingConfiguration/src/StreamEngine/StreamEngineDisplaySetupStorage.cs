@@ -165,10 +165,8 @@ namespace Briteza.EyeTracking.Configuration.StreamEngine
       {
         var configs = LoadAll();
 
-        var result = configs?.FirstOrDefault(e => string.Equals(e.Display?.DeviceName, deviceName,
-                                                                StringComparison.OrdinalIgnoreCase));
-
-        return result;
+        return configs?.FirstOrDefault(e => string.Equals(e.Display?.DeviceName, deviceName,
+                                                          StringComparison.OrdinalIgnoreCase));
       }
       catch (Exception ex)
       {
