@@ -57,35 +57,34 @@ namespace ImeSogouDotNet
 
         /// <summary>
         /// Engine entries have the form "X--Y". For example, "ab--cd" gives GetHan "ab" and GetPy
-        /// "cd": cou is 2, so the substring starts at 4 with length 6-2-2=2.
+        /// "cd": separatorIndex is 2, so the substring starts at 4 with length 6-2-2=2.
         /// </summary>
-        private string GetPy(string strCandy)
+        private string GetPy(string candidate)
         {
-            int cou = strCandy.IndexOf("--");
-            return strCandy.Substring(cou + 2, (strCandy.Length) - cou - 2);
+            int separatorIndex = candidate.IndexOf("--");
+            return candidate.Substring(separatorIndex + 2, candidate.Length - separatorIndex - 2);
 
         }
-        private string GetHan(string strCandy)
+        private string GetHan(string candidate)
         {
-            int cou = strCandy.IndexOf("--");
-            return strCandy.Substring(0, cou);
+            int separatorIndex = candidate.IndexOf("--");
+            return candidate.Substring(0, separatorIndex);
         }
 
-        private int GetHancount(string strCandy)
+        private int GetHancount(string candidate)
         {
             // Returns -1 when "--" is absent.
-            return strCandy.IndexOf("--");
+            return candidate.IndexOf("--");
         }
 
 
         /// <param name="configFolderPath"> 输入配置文件所在文件夹路径 如 D:\TestCode\ImeSogouDotNet_V2.0\bin </param>
         public int Initialize(string configFolderPath)
         {
-            System.Text.StringBuilder stringbuw = new StringBuilder();
-            stringbuw.Append(configFolderPath);
+            StringBuilder configFolderPathBuilder = new StringBuilder();
+            configFolderPathBuilder.Append(configFolderPath);
             // Returns the native result code unchanged.
-            int ret = InitSogo(stringbuw);
-            return ret;
+            return InitSogo(configFolderPathBuilder);
         }
 
 
@@ -97,27 +96,26 @@ namespace ImeSogouDotNet
 
         public Dictionary<string, string> GetCandidateList(string pinyin, int pageSize, int page)
         {
-            System.Collections.Generic.Dictionary<string, string> candidateList = new Dictionary<string, string>();
-            System.Text.StringBuilder getCandStringBw = new StringBuilder();
-            getCandStringBw.Append(pinyin);
+            Dictionary<string, string> candidateList = new Dictionary<string, string>();
+            StringBuilder pinyinBuilder = new StringBuilder();
+            pinyinBuilder.Append(pinyin);
 
-            string[] getCandidates;
             // The native call takes page before size, which is the reverse of this method's
             // parameter order.
-            getCandidates = GetListByPY(getCandStringBw, page, pageSize);
-            if (getCandidates.Length > 0)
+            string[] candidates = GetListByPY(pinyinBuilder, page, pageSize);
+            if (candidates.Length > 0)
             {
-                string str, str2;
-                foreach (string mStr in getCandidates)
+                string py, han;
+                foreach (string candidate in candidates)
                 {
                     // Null elements in the returned array are skipped.
-                    if (mStr == null)
+                    if (candidate == null)
                         continue;
-                    str2 = GetHan(mStr);
-                    str = GetPy(mStr);
+                    han = GetHan(candidate);
+                    py = GetPy(candidate);
                     // Dictionary.Add throws ArgumentException if two entries share the same Han
                     // text.
-                    candidateList.Add(str2, str);
+                    candidateList.Add(han, py);
 
                 }
 
@@ -134,34 +132,34 @@ namespace ImeSogouDotNet
             // The length passed to the engine is the count of UTF-16 chars in hanyu.
             int hancount = hanyu.Length;
 
-            StringBuilder swHan = new StringBuilder();
-            swHan.Append(hanyu);
-            StringBuilder swPy = new StringBuilder();
-            swPy.Append(pinyin);
-            LearnWord(swHan, swPy, hancount);
+            StringBuilder hanBuilder = new StringBuilder();
+            hanBuilder.Append(hanyu);
+            StringBuilder pyBuilder = new StringBuilder();
+            pyBuilder.Append(pinyin);
+            LearnWord(hanBuilder, pyBuilder, hancount);
         }
 
         public Dictionary<string, string> GetCandidateAssociate(string hanyu, string pinyin, int maxResults)
         {
-            System.Collections.Generic.Dictionary<string, string> candidateList = new Dictionary<string, string>();
-            StringBuilder swPy = new StringBuilder();
-            swPy.Append(pinyin);
-            StringBuilder swHan = new StringBuilder();
-            swHan.Append(hanyu);
+            Dictionary<string, string> candidateList = new Dictionary<string, string>();
+            StringBuilder pyBuilder = new StringBuilder();
+            pyBuilder.Append(pinyin);
+            StringBuilder hanBuilder = new StringBuilder();
+            hanBuilder.Append(hanyu);
             int hancount = hanyu.Length;
             // hanyu.Length goes in as the candidate count, and maxResults goes in as the size.
-            string[] getCandidates = GetAssociate(swHan, swPy, hancount, maxResults);
-            if (getCandidates.Length > 0)
+            string[] candidates = GetAssociate(hanBuilder, pyBuilder, hancount, maxResults);
+            if (candidates.Length > 0)
             {
 
-                string str, str2;
-                foreach (string mStr in getCandidates)
+                string py, han;
+                foreach (string candidate in candidates)
                 {
-                    if (mStr == null)
+                    if (candidate == null)
                         continue;
-                    str2 = GetHan(mStr);
-                    str = GetPy(mStr);
-                    candidateList.Add(str2, str);
+                    han = GetHan(candidate);
+                    py = GetPy(candidate);
+                    candidateList.Add(han, py);
                 }
             }
             return candidateList;
@@ -182,36 +180,36 @@ namespace ImeSogouDotNet
         /// </summary>
         public string validPY(string strOriginal)
         {
-            string sreTrue, sreLast, savePY;
-            int sLeft;
-            sreLast = strOriginal.Substring(strOriginal.Length - 1, 1);
-            sreTrue = strOriginal.Substring(0, strOriginal.Length - 1);
+            string previous, last, lastSyllable;
+            int separatorIndex;
+            last = strOriginal.Substring(strOriginal.Length - 1, 1);
+            previous = strOriginal.Substring(0, strOriginal.Length - 1);
 
             // A trailing non-letter is appended back without a separator.
-            if (Char.IsLetter(Convert.ToChar(sreLast)))
+            if (Char.IsLetter(Convert.ToChar(last)))
             {
-                if (sreTrue.Length > 0)
+                if (previous.Length > 0)
                 {
-                    sLeft = sreTrue.LastIndexOf("'");
-                    if (sLeft == -1)
-                        savePY = sreTrue + sreLast;
+                    separatorIndex = previous.LastIndexOf("'");
+                    if (separatorIndex == -1)
+                        lastSyllable = previous + last;
                     else
                     {
-                        savePY = sreTrue.Substring(sLeft + 1, sreTrue.Length - sLeft - 1) + sreLast;
+                        lastSyllable = previous.Substring(separatorIndex + 1, previous.Length - separatorIndex - 1) + last;
                     }
                     // reg.IndexOf does substring matching, so an infix of a syllable also passes.
                     // The second test keeps a separator from being doubled when the text already
                     // ends with "'".
-                    if ((reg.IndexOf(savePY.ToLower()) == -1) && (sLeft != sreTrue.Length - 1))
+                    if ((reg.IndexOf(lastSyllable.ToLower()) == -1) && (separatorIndex != previous.Length - 1))
                     {
-                        sreTrue = sreTrue + @"'";
+                        previous = previous + @"'";
                     }
                 }
 
             }
-            sreTrue = sreTrue + sreLast;
+            previous = previous + last;
 
-            return sreTrue;
+            return previous;
         }
 
         /// <summary>
