@@ -199,22 +199,21 @@ namespace StrokeInputEngine
             //调用查询分析函数
             if (predictionTable.Rows.Count > 0)
             {
-                string qString = string.Empty;
+                string strokeDigits = string.Empty;
                 for(int i = 0;i < strokes.Count;i++)
                 {
                     // Each stroke adds its enum digit, e.g. Horizontal then Dot gives "14". The
                     // stroke column must therefore hold digits 1 to 5 for matches to occur.
-                    qString += ((int)strokes[i]);
+                    strokeDigits += (int)strokes[i];
                 }
 
                 // 查找预测词
-                DataRow[] DRS;
                 // The trailing % makes this a prefix match. An empty stroke list gives "like '%'",
                 // which returns every row.
-                DRS = predictionTable.Select(String.Format("stroke like '{0}%'", qString));
-                for (int i = 0; i < DRS.Length; i++)
+                DataRow[] rows = predictionTable.Select(String.Format("stroke like '{0}%'", strokeDigits));
+                for (int i = 0; i < rows.Length; i++)
                 {
-                    wordsList.Add(DRS[i]["word"].ToString());
+                    wordsList.Add(rows[i]["word"].ToString());
                 }
             }
             return wordsList;
@@ -231,13 +230,13 @@ namespace StrokeInputEngine
                 foreach(DataRow row in associationTable.Select(string.Format("word like '{0}%'", EscapeLikeValue(str))))
                 {
                     // only get the part in word after [str]
-                    string temp = row["word"].ToString();
+                    string word = row["word"].ToString();
 
                     // should not return the original word
-                    if (!temp.Equals(str))
+                    if (!word.Equals(str))
                     {
                         // delete previous str part. and add to the list
-                        associationalWordsList.Add(temp.Substring(str.Length));
+                        associationalWordsList.Add(word.Substring(str.Length));
                     }
                 }
                 
