@@ -18,7 +18,7 @@ namespace Briteza.Phoenix.AppSwitcher.Models.Application.Installed
 {
 	public class InstalledApplicationInfoProvider : DisposableBase, IInstalledApplicationInfoProvider
 	{
-		private const string ClassId = "InstalledApplicationInfoProvider";
+		private const string ClassId = nameof(InstalledApplicationInfoProvider);
 
 		private readonly ILog _log;
 		private readonly object _cacheLock;
@@ -106,13 +106,13 @@ namespace Briteza.Phoenix.AppSwitcher.Models.Application.Installed
 								}
 							})
 							.Select(pair => pair.Value)
-							.OrderBy(cn => cn.Title)
+							.OrderBy(tile => tile.Title)
 							.ToList();
 					}
 					else
 					{
 						subset = _installedApps.Values
-							.OrderBy(co => co.Title)
+							.OrderBy(tile => tile.Title)
 							.ToList();
 					}
 				}

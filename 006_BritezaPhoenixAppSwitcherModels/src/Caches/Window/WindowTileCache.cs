@@ -176,8 +176,8 @@ namespace Briteza.Phoenix.AppSwitcher.Models.Caches.Window
                 ? WindowUtils.GetWindowsStoreAppExecutableFilePath(windowHandle, out _)
                 : WindowUtils.GetExecutableFilePath(windowHandle);
             
-            var cachedPath = string.Equals(cachedExecutablePath, executablePath, StringComparison.OrdinalIgnoreCase);
-            return windowExists && cachedPath;
+            var samePath = string.Equals(cachedExecutablePath, executablePath, StringComparison.OrdinalIgnoreCase);
+            return windowExists && samePath;
         }
 
         private void OnTrimWindowCache(object sender, ElapsedEventArgs e)

@@ -141,8 +141,8 @@ namespace Briteza.Phoenix.AppSwitcher.Models.IconProviders.WindowsStoreApplicati
                 // Largest size first; among equal sizes the shortest name wins, so plainer
                 // variants beat ones with extra qualifiers.
                 var orderedFilePathsAndNames = logoInfos
-                    .OrderByDescending(tuple => tuple.Size)
-                    .ThenBy(tuple => tuple.Name.Length)
+                    .OrderByDescending(asset => asset.Size)
+                    .ThenBy(asset => asset.Name.Length)
                     .ToList();
 
                 var returnPath = orderedFilePathsAndNames.FirstOrDefault()?.Path;

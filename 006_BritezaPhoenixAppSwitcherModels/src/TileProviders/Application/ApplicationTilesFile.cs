@@ -101,10 +101,9 @@ namespace Briteza.Phoenix.AppSwitcher.Models.TileProviders.Application
                     // The directory must exist before File.Create, which does not create missing
                     // folders.
                     Paths.AppSwitcherDirectory.CreateDirectory();
-                    var fileCreateResult = File.Create(FilePath);
                     // File.Create returns an open stream; disposing it releases the handle so
                     // later reads and writes are not blocked.
-                    fileCreateResult.Dispose();
+                    File.Create(FilePath).Dispose();
                 }
                 catch (Exception ex)
                 {

@@ -20,7 +20,7 @@ namespace Briteza.Phoenix.AppSwitcher.Utils
             if (NativeMethods.IsIconic(windowHandle))
             {
                 // restore window
-                if (!NativeMethods.PostMessage(windowHandle, NativeMethods.WmSyscommand, new IntPtr(NativeMethods.ScRestore), new IntPtr(0)))
+                if (!NativeMethods.PostMessage(windowHandle, NativeMethods.WmSyscommand, new IntPtr(NativeMethods.ScRestore), IntPtr.Zero))
                 {
                     // A failed restore is only logged; activation is still attempted.
                     var error = new Win32Exception();
