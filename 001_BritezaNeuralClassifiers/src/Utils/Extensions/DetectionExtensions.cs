@@ -16,12 +16,12 @@ namespace Briteza.Neural.Classifiers.Utils.Extensions
 
             var mostProbable = default(KeyValuePair<int, float>);
 
-            foreach (var prop in detection.Probabilities)
+            foreach (var probability in detection.Probabilities)
             {
                 // Strict comparison keeps the lowest-ordered key on ties, in dictionary
                 // enumeration order.
-                if (prop.Value > mostProbable.Value)
-                    mostProbable = prop;
+                if (probability.Value > mostProbable.Value)
+                    mostProbable = probability;
             }
 
             return (mostProbable.Key, mostProbable.Value);
