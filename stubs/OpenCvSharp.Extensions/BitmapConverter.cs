@@ -1,5 +1,5 @@
 // Stand-in for the OpenCvSharp.Extensions package, which is not served: only the Bitmap to Mat
-// conversion that part 001 calls. 24 bits per pixel give a BGR Mat, 32 bits per pixel a BGRA Mat.
+// conversion that the classifiers call. 24 bits per pixel give a BGR Mat, 32 bits per pixel a BGRA Mat.
 using System;
 using System.Drawing;
 using System.Drawing.Imaging;

@@ -28,7 +28,7 @@ namespace Briteza.Tests.EyeTracking
 
         static StreamEngineConfiguratorTests()
         {
-            // OpenCV's native runtime, which part 001's tests load, brings GTK 3 into this process, and Mono's
+            // OpenCV's native runtime, which the classifier tests load, brings GTK 3 into this process, and Mono's
             // WinForms starts GTK 2 for its colours unless the desktop is KDE: GTK refuses the two in one process.
             Environment.SetEnvironmentVariable("DESKTOP_SESSION", "KDE");
         }
